@@ -44,6 +44,11 @@ namespace NH.Data
             return Session.CreateQuery("from People c where c.id>:id").SetString("id","1").List<People>();
         }
 
+        public People Get(int id)
+        {
+            return Session.Get<People>(id);
+        }
+
         public void Delete(int id)
         {
             // Loads the entity first so the session tracks it before it is deleted.
