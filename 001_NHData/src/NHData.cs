@@ -71,7 +71,7 @@ namespace NH.Data
         public List<People> getList()
         {
             string strsql = "select * from people";
-            SqlConnection conn = new SqlConnection(strsql);
+            SqlConnection conn = new SqlConnection(Session.Connection.ConnectionString);
             conn.Open();
             SqlCommand cmd = new SqlCommand(strsql, conn);
             SqlDataAdapter ssda = new SqlDataAdapter(cmd);

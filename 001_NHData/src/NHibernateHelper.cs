@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using NHibernate;
 using NHibernate.Cfg;
 
@@ -21,7 +22,7 @@ namespace NH.Data
        /// </summary>
        private ISessionFactory GetSessionFactory()
         {
-            return new Configuration().Configure(AppDomain.CurrentDomain.BaseDirectory + "DBConnect.cfg.xml").BuildSessionFactory();
+            return new Configuration().Configure(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DBConnect.cfg.xml")).BuildSessionFactory();
         }
        public ISession GetSession()
         {
