@@ -32,9 +32,12 @@ def error(msg):
 
 def value(v, size):
     # size 0 is nvarchar; 4 and 8 are int and bigint
+    if v is None:
+        return b'\xff\xff' if size == 0 else b'\0'
     if size == 0:
-        return b'\xff\xff' if v is None else struct.pack('<H', len(str(v).encode('utf-16-le'))) + str(v).encode('utf-16-le')
-    return b'\0' if v is None else bytes([size]) + int(v).to_bytes(size, 'little', signed=True)
+        text = str(v).encode('utf-16-le')
+        return struct.pack('<H', len(text)) + text
+    return bytes([size]) + int(v).to_bytes(size, 'little', signed=True)
 
 
 def run(sql, params):
