@@ -71,13 +71,15 @@ namespace NH.Data
         public List<People> getList()
         {
             string strsql = "select * from people";
-            SqlConnection conn = new SqlConnection(Session.Connection.ConnectionString);
-            conn.Open();
-            SqlCommand cmd = new SqlCommand(strsql, conn);
-            SqlDataAdapter ssda = new SqlDataAdapter(cmd);
-            DataTable dt1 = new DataTable();
-            ssda.Fill(dt1);
-            return dt1.ToList<People>();
+            using (SqlConnection conn = new SqlConnection(Session.Connection.ConnectionString))
+            using (SqlCommand cmd = new SqlCommand(strsql, conn))
+            using (SqlDataAdapter ssda = new SqlDataAdapter(cmd))
+            {
+                conn.Open();
+                DataTable dt1 = new DataTable();
+                ssda.Fill(dt1);
+                return dt1.ToList<People>();
+            }
         }
 
     }

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using NH.Data;
 using Xunit;
@@ -56,6 +57,10 @@ namespace NHData.Tests
             Create("Dee");
             var rows = data.getList().Select(p => new { p.Id, p.Name, p.Age, p.Sex });
             Assert.Equal(data.GetList().Select(p => new { p.Id, p.Name, p.Age, p.Sex }).OrderBy(p => p.Id), rows.OrderBy(p => p.Id));
+            // Each call gives its connection back to the pool, so more calls leave no more open.
+            int open = Directory.GetFiles("/proc/self/fd").Length;
+            for (int i = 0; i < 20; i++) data.getList();
+            Assert.True(Directory.GetFiles("/proc/self/fd").Length <= open);
         }
     }
 }
