@@ -9,7 +9,7 @@ using System.Linq;
 
 namespace NH.Data
 {
-    public partial class NHData
+    public partial class NHData : IDisposable
     {
          
 
@@ -21,6 +21,11 @@ namespace NH.Data
         public NHData()
         {
             Session = new NHibernateHelper().GetSession();
+        }
+
+        public void Dispose()
+        {
+            Session.Dispose();
         }
 
         public IList<People> GetList()

@@ -48,6 +48,11 @@ namespace NHibernateSample
 
         }
 
+        protected void Page_Unload(object sender, EventArgs e)
+        {
+            data.Dispose();
+        }
+
 
 
 
