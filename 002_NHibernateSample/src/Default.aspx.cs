@@ -34,10 +34,9 @@ namespace NHibernateSample
                 Age = 10010,
                 Sex = "男"
             };
-            var p2 = info;
 
             // Create must run before the list is fetched so the new row shows up in the rebind.
-            data.Create(p2);
+            data.Create(info);
             IList<NH.Data.People> dt = data.GetList();
 
             GridView1.DataSource = dt;
