@@ -4,14 +4,14 @@
 # them instead, then stops them. The servers write to logs/.
 set -eu
 cd "$(dirname "$0")"
-dotnet build 002_NHibernateSample/src
+dotnet build NHibernateSample/src
 mkdir -p logs
-python3 stubs/sqlserver.py 001_NHData/People.sql > logs/sqlserver.log 2>&1 &
+python3 stubs/sqlserver.py NH.Data/People.sql > logs/sqlserver.log 2>&1 &
 pids=$!
 trap 'kill $pids' EXIT
-fastcgi-mono-server4 --applications=/:"$PWD/002_NHibernateSample/src" --socket=tcp:127.0.0.1:9000 > logs/fastcgi.log 2>&1 &
+fastcgi-mono-server4 --applications=/:"$PWD/NHibernateSample/src" --socket=tcp:127.0.0.1:9000 > logs/fastcgi.log 2>&1 &
 pids="$pids $!"
-nginx -p "$PWD/" -c 002_NHibernateSample/nginx.conf > logs/nginx.log 2>&1 &
+nginx -p "$PWD/" -c NHibernateSample/nginx.conf > logs/nginx.log 2>&1 &
 pids="$pids $!"
 for port in 1433 9000 8080; do
     timeout 60 bash -c "until (: > /dev/tcp/127.0.0.1/$port) 2> /dev/null; do sleep 0.5; done"

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace NHData.Tests
 {
-    // Needs the SQL Server stand-in (stubs/sqlserver.py) running with 001_NHData/People.sql.
+    // Needs the SQL Server stand-in (stubs/sqlserver.py) running with NH.Data/People.sql.
     public class NHDataTests
     {
         readonly NH.Data.NHData data = new NH.Data.NHData();
